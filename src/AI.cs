@@ -124,7 +124,7 @@ public class AI : MonoBehaviour {
                 break;
         }
 
-        if (GameManager.share.gameState == GameManager.GameState.PLAYING)
+        if (GameManager.share.gameState == GameManager.GameState.GAME)
         {
             // Once the ball crosses to the right half, the hit count resets and the AI idles until
             // the ball comes back.
@@ -200,7 +200,11 @@ public class AI : MonoBehaviour {
         anima_jump = Resources.LoadAll<Sprite>("Human/0" + id + "/jump");
 
         // The backward clip is the walk clip reversed. It is filled in place, so anima_backWard
-        // must already have at least as many slots as anima_forward.
+        // is first sized to at least as many slots as anima_forward.
+        if (anima_backWard == null || anima_backWard.Length < anima_forward.Length)
+        {
+            anima_backWard = new Sprite[anima_forward.Length];
+        }
         for (int i = 0; i < anima_forward.Length; i++)
         {
             anima_backWard[i] = anima_forward[anima_forward.Length - 1 - i];

@@ -41,7 +41,7 @@ public class Ball : MonoBehaviour {
 
         _rigidbody = GetComponent<Rigidbody>();
 
-        if (GameManager.share.gameState == GameManager.GameState.PLAYING)
+        if (GameManager.share.gameState == GameManager.GameState.GAME)
         {
             canMove = true;
 

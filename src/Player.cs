@@ -56,8 +56,8 @@ public class Player : MonoBehaviour {
 		GetComponent<UIFollow> ().recTransform = _tips.rectTransform;
 		GetComponent<UIFollow> ().target = transform.Find ("uiFollowPos");
 
-		// Input is only enabled when the player spawns during the Prepare state.
-		if (GameManager.share.gameState == GameState.Prepare) {
+		// Input is only enabled when the player spawns during the PAUSE state that GameManager.Start sets before a match.
+		if (GameManager.share.gameState == GameManager.GameState.PAUSE) {
 			canControl = true;
 		} else {
 			canControl = false;
