@@ -43,9 +43,6 @@ public class Chart : MonoBehaviour {
         {
             groupsList[i] = new List<int>(2);
         }
-
-        // The player's own team number goes in first, so random picks in that group skip it.
-        groupsList[SelectManager.share.CurGroupId].Add(SelectManager.share.CurNumber);
     }
 
     public List<int>[] groupsList=new List<int>[4];
@@ -90,12 +87,14 @@ public class Chart : MonoBehaviour {
 
                 TeamInfo info=new TeamInfo();
                 string id=string.Empty;
+                // The player's own team number goes in first, so random picks in that group skip it.
+                groupsList[groupId].Add(number);
                 switch (groupId)
                 {
                     case 0:
 
-                        // The player takes the first slot of their group's pair: group 0 slot 0, 1
-                        // slot 2, 2 slot 4, 3 slot 6. The other slots draw from the remaining
+                        // The player takes their group's slot in the bracket: group 0 slot 0, 1
+                        // slot 2, 2 slot 4, 3 slot 7. The other slots draw from the remaining
                         // groups.
                         OutGame1[0].sprite = SelectManager.share.GetFlagsSpriteByTeamId(SelectManager.share.CurTeamId);
 
@@ -127,9 +126,9 @@ public class Chart : MonoBehaviour {
                         OutGame1[6].sprite = SelectManager.share.GetFlagsSpriteByTeamId(GetWinnerTeamIdByGroup(3));
                         OutGame1[7].sprite = SelectManager.share.GetFlagsSpriteByTeamId(GetWinnerTeamIdByGroup(3));
 
-                        // groupsList[0] starts empty here, so its second entry is the team drawn
-                        // for slot 1.
-                        id = SelectManager.share.GetTeamId(0, groupsList[0][1]);
+                        // groupsList[0] starts empty here, so its first entry is the team drawn
+                        // for slot 0.
+                        id = SelectManager.share.GetTeamId(0, groupsList[0][0]);
                         info = SelectManager.share.GetTeamInfoById(id);
                         Ready.share.SetTeamInfo(1, info);
                         UIManager.share.SetTeamInfo(1, info);
@@ -161,8 +160,8 @@ public class Chart : MonoBehaviour {
                         OutGame1[3].sprite = SelectManager.share.GetFlagsSpriteByTeamId(GetWinnerTeamIdByGroup(1));
                         OutGame1[4].sprite = SelectManager.share.GetFlagsSpriteByTeamId(GetWinnerTeamIdByGroup(2));
                         OutGame1[5].sprite = SelectManager.share.GetFlagsSpriteByTeamId(GetWinnerTeamIdByGroup(2));
-                        OutGame1[6].sprite = SelectManager.share.GetFlagsSpriteByTeamId(SelectManager.share.CurTeamId);
-                        OutGame1[7].sprite = SelectManager.share.GetFlagsSpriteByTeamId(GetWinnerTeamIdByGroup(3));
+                        OutGame1[6].sprite = SelectManager.share.GetFlagsSpriteByTeamId(GetWinnerTeamIdByGroup(3));
+                        OutGame1[7].sprite = SelectManager.share.GetFlagsSpriteByTeamId(SelectManager.share.CurTeamId);
 
                         // groupsList[2][1] is the team drawn for slot 5.
                         id = SelectManager.share.GetTeamId(2, groupsList[2][1]);
@@ -392,12 +391,10 @@ public class Chart : MonoBehaviour {
         string id = string.Empty;
 
         int xxx = RandTeam(groupId);// 获取组内6个队伍中的一个
-        for (int i = 0; i < groupsList.Length; i++)
+        // A number names a team only within its group, so the draw is checked against its own group.
+        if (groupsList[groupId].Contains(xxx))
         {
-            if (groupsList[i].Contains(xxx))
-            {
-                xxx = RandTeamAgain(xxx);
-            }
+            xxx = RandTeamAgain(xxx);
         }
         if (groupsList[groupId].Count < 2)
         {

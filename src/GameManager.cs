@@ -191,10 +191,11 @@ public class GameManager : MonoBehaviour
         if (a > b)
         {
             // Once winCount has reached 3, the final winner window is shown instead of the normal
-            // win window, and no win message goes to the host.
+            // win window, the chart's Winner flag is set, and no win message goes to the host.
             if (winCount >= (3))
             {
                 winnerWindow.SetActive(true);
+                Chart.share.GetNextAIOnChart(SelectManager.share.CurGroupId, SelectManager.share.CurNumber, 3);
             }
             else
             {

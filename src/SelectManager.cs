@@ -72,12 +72,12 @@ public class SelectManager : MonoBehaviour
 
     public void OnSetTeamClick()
     {
-
+        gameObject.SetActive(false);
     }
 
     public void OnBackMainClick()
     {
-
+        UnityEngine.SceneManagement.SceneManager.LoadScene(0);
     }
 
     /// <summary>
@@ -167,8 +167,7 @@ public class SelectManager : MonoBehaviour
 
         GameManager.share.AIId = AITeamId;
         AI.share.SetAIInfo(info.WalkSpeed, info.jumpSpeed);
-        // The skin is set from the player's teamId, not from AITeamId.
-        AI.share.SetSkin(teamId);
+        AI.share.SetSkin(AITeamId);
     }
 
     /// <summary>

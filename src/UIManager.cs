@@ -52,13 +52,14 @@ public class UIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Resets both scores and reapplies the AI stats and skin. Callers should only use i = 1 for
+    /// Resets both scores, reapplies the AI stats and skin and makes the team GameManager.AIId. Callers should only use i = 1 for
     /// the AI side.
     /// </summary>
     public void SetTeamInfo(int i,TeamInfo info)
     {
         flags[i].sprite = SelectManager.share.GetFlagsSpriteByTeamId(info.teamid);
         teamNames[i].text = info.teamName;
+        GameManager.share.AIId = info.teamid;
         AI.share.SetAIInfo(info.WalkSpeed, info.jumpSpeed);
         AI.share.SetSkin(info.teamid);
         Reset();
