@@ -56,7 +56,7 @@ public class Player : MonoBehaviour {
 		GetComponent<UIFollow> ().recTransform = _tips.rectTransform;
 		GetComponent<UIFollow> ().target = transform.Find ("uiFollowPos");
 
-		// Input is only enabled when the player spawns during the PAUSE state that GameManager.Start sets before a match.
+		// Input is only enabled when the player spawns during PAUSE, the state before a match.
 		if (GameManager.share.gameState == GameManager.GameState.PAUSE) {
 			canControl = true;
 		} else {

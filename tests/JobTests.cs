@@ -82,8 +82,7 @@ public class JobTests
     [Fact]
     public void ClockRunsToHalfTimeThenFullTimeAndTheScoreDecides()
     {
-        Play.Start();
-        Play.Do("OnSelectTeamClick 14", "StartGame");
+        Play.Match();
         GameManager manager = GameManager.share;
         Play.Hold(5, 3);
         Play.Do("wait 10.5");
@@ -128,8 +127,7 @@ public class JobTests
     [Fact]
     public void PlayerJumpsDragsWithinBoundsHeadsAndLosesThePointOnTheFourthTouch()
     {
-        Play.Start();
-        Play.Do("OnSelectTeamClick 14", "StartGame");
+        Play.Match();
         Player player = Player.share;
         Play.Hold(-5, 3);
         // The player stands at (2.8, -3), on screen at (534, 96).
@@ -169,8 +167,7 @@ public class JobTests
     [Fact]
     public void AIChasesJumpsAndHeadsOnItsHalfIdlesOtherwiseAndThreeHitsGiveThePoint()
     {
-        Play.Start();
-        Play.Do("OnSelectTeamClick 14", "StartGame");
+        Play.Match();
         AI ai = AI.share;
         Play.Hold(-1, 1);
         Play.Do("wait 0.1");
@@ -207,8 +204,7 @@ public class JobTests
     [Fact]
     public void BallScoresOnItsFirstLandingServesAgainAndBouncesOffTheBlock()
     {
-        Play.Start();
-        Play.Do("OnSelectTeamClick 14", "StartGame");
+        Play.Match();
         Play.Hold(-4.5f, -3);
         Play.Ball.useGravity = true;
         Play.Do("wait 0.4");
@@ -306,8 +302,7 @@ public class JobTests
     [Fact]
     public void RewardedVideoCountsDownWithoutAnAnswerAndTryAgainFollowsTheTestModeAnswer()
     {
-        Play.Start();
-        Play.Do("OnSelectTeamClick 14", "StartGame");
+        Play.Match();
         GameManager manager = GameManager.share;
         UIManager.share.AddAIScore();
         Play.Do("GameResult");

@@ -18,6 +18,13 @@ public static class Play
         Host.Start();
     }
 
+    /// <summary>Japan against Mexico, kicked off.</summary>
+    public static void Match()
+    {
+        Start();
+        Do("OnSelectTeamClick 14", "StartGame");
+    }
+
     public static string Do(params string[] commands)
     {
         return string.Concat(commands.Select(Host.Do));

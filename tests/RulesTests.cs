@@ -86,8 +86,7 @@ public class RulesTests
     [Fact]
     public void ClockSplitsTimeIntoMinutesAndSeconds()
     {
-        Play.Start();
-        Play.Do("OnSelectTeamClick 14", "StartGame");
+        Play.Match();
         Assert.Equal("1 : 29", Play.Clock);
         Play.Hold(5, 3);
         // 31 s on, the minute is used up.
