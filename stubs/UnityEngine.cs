@@ -185,10 +185,10 @@ namespace UnityEngine
             get { return parent == null ? gameObject.name : parent.Path + "/" + gameObject.name; }
         }
 
-        public Transform Find(string n)
+        public Transform Find(string path)
         {
             Transform found = this;
-            foreach (string part in n.Split('/'))
+            foreach (string part in path.Split('/'))
             {
                 found = found?.children.FirstOrDefault(c => c.gameObject.name == part);
             }
@@ -263,7 +263,7 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        /// <summary>Lazily, so that one that an earlier one hides or stops this frame is skipped.</summary>
+        /// <summary>Checked as the list is walked, so a behaviour that an earlier one hides this frame is skipped.</summary>
         private static IEnumerable<MonoBehaviour> Live()
         {
             return behaviours.ToArray().Where(b => !b.gameObject.destroyed && b.enabled && b.gameObject.activeInHierarchy);
