@@ -200,8 +200,8 @@ public class AI : MonoBehaviour {
         anima_jump = Resources.LoadAll<Sprite>("Human/0" + id + "/jump");
 
         // The backward clip is the walk clip reversed. It is filled in place, so anima_backWard
-        // is first sized to at least as many slots as anima_forward.
-        if (anima_backWard == null || anima_backWard.Length < anima_forward.Length)
+        // is first sized to as many slots as anima_forward.
+        if (anima_backWard == null || anima_backWard.Length != anima_forward.Length)
         {
             anima_backWard = new Sprite[anima_forward.Length];
         }
@@ -360,7 +360,8 @@ public class AI : MonoBehaviour {
             _tips.fontSize = 30;
         }
 
-        // Each call schedules its own hide, so an earlier hide can clear a newer count early.
+        // Each call cancels the hide still pending and schedules its own.
+        CancelInvoke("HideTips");
         Invoke("HideTips", 0.5f);
     }
 

@@ -93,9 +93,9 @@ public class Player : MonoBehaviour {
 		anima_jump = Resources.LoadAll<Sprite>("Human/0"+id+"/jump");
 
 		// Backward frames are the walk frames in reverse order, so walk with 8 frames gives
-		// backward[0] = walk[7] through backward[7] = walk[0]. The array is reallocated only when
-		// too short, so a longer earlier array keeps stale frames past the new length.
-		if (anima_backward == null || anima_backward.Length < anima_forward.Length) {
+		// backward[0] = walk[7] through backward[7] = walk[0]. The array is reallocated whenever
+		// its length differs, so no stale frames stay from an earlier skin.
+		if (anima_backward == null || anima_backward.Length != anima_forward.Length) {
 			anima_backward = new Sprite[anima_forward.Length];
 		}
 		for (int i = 0; i < anima_forward.Length; i++) {
@@ -110,7 +110,7 @@ public class Player : MonoBehaviour {
 		anima_idle = Resources.LoadAll<Sprite>("Human/0"+id+"/idle");
 		anima_jump = Resources.LoadAll<Sprite>("Human/0"+id+"/jump");
 
-		if (anima_backward == null || anima_backward.Length < anima_forward.Length) {
+		if (anima_backward == null || anima_backward.Length != anima_forward.Length) {
 			anima_backward = new Sprite[anima_forward.Length];
 		}
 		for (int i = 0; i < anima_forward.Length; i++) {
@@ -118,6 +118,7 @@ public class Player : MonoBehaviour {
 		}
 
 		walkSpeed = info.WalkSpeed;
+		jumpSpeed = info.jumpSpeed;
 	}
 
 
@@ -193,7 +194,7 @@ public class Player : MonoBehaviour {
 	/// 跳
 	/// </summary>
 	public void JumpBtnPressClick() {
-		if (isGroud && Input.GetMouseButtonDown(1)) {
+		if (isGroud && Input.GetMouseButtonDown(0)) {
 			Vector3 velocity = GetComponent<Rigidbody>().velocity;
 			GetComponent<Rigidbody> ().velocity = new Vector3 (walkSpeed, jumpSpeed, velocity.z);
 		}
@@ -256,8 +257,8 @@ public class Player : MonoBehaviour {
 			_tips.fontSize = 30;
 		}
 
-		// Each touch schedules its own hide after 0.5 seconds, so an earlier call can clear a
-		// newer number.
+		// Each touch cancels the hide still pending and schedules its own after 0.5 seconds.
+		this.CancelInvoke ("HideTips");
 		this.Invoke ("HideTips",0.5f);
 	}
 

@@ -155,10 +155,20 @@ namespace UnityEngine
             StartCoroutine(InvokeLater(methodName, time));
         }
 
+        /// <summary>How many times each method's pending invokes were cancelled.</summary>
+        private readonly Dictionary<string, int> cancels = new Dictionary<string, int>();
+
+        public void CancelInvoke(string methodName)
+        {
+            cancels[methodName] = cancels.GetValueOrDefault(methodName) + 1;
+        }
+
         private IEnumerator InvokeLater(string methodName, float time)
         {
+            int cancelled = cancels.GetValueOrDefault(methodName);
             yield return new WaitForSeconds(time);
-            Engine.Send(this, methodName);
+            if (cancels.GetValueOrDefault(methodName) == cancelled)
+                Engine.Send(this, methodName);
         }
 
         public void StartCoroutine(IEnumerator routine)

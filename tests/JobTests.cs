@@ -24,6 +24,7 @@ public class JobTests
         Assert.Equal("012_idle", select.PlayerIcon.sprite.name);
         Assert.Equal(3.3f / 15, select.speedBar.value, 4);
         Assert.Equal(5.4f / 10, select.jumpBar.value, 4);
+        Assert.Equal(5.4f, Player.share.jumpSpeed, 4);
         Assert.Equal(Enumerable.Range(0, 24).Select(i => i.ToString("00")), select.flags.Select(f => f.sprite.name));
         Assert.Equal("12", UIManager.share.flags[0].sprite.name);
         Assert.Equal("Mexico", Shown("p1/name"));
@@ -162,6 +163,12 @@ public class JobTests
         Assert.False(player.canControl);
         Play.Do("wait 0.6");
         Assert.Equal("", Play.Tips(player).text);
+
+        // The jump button, pressed with the left button or a touch once the player has landed.
+        Play.Do("mouse up 300 96", "wait 1.5");
+        Input.SetMouse(new Vector3(700, 50, 0), true);
+        player.JumpBtnPressClick();
+        Assert.Equal((player.walkSpeed, player.jumpSpeed), (player.GetComponent<Rigidbody>().velocity.x, player.GetComponent<Rigidbody>().velocity.y));
     }
 
     [Fact]
