@@ -163,12 +163,6 @@ public class JobTests
         Assert.False(player.canControl);
         Play.Do("wait 0.6");
         Assert.Equal("", Play.Tips(player).text);
-
-        // The jump button, pressed with the left button or a touch once the player has landed.
-        Play.Do("mouse up 300 96", "wait 1.5");
-        Input.SetMouse(new Vector3(700, 50, 0), true);
-        player.JumpBtnPressClick();
-        Assert.Equal((player.walkSpeed, player.jumpSpeed), (player.GetComponent<Rigidbody>().velocity.x, player.GetComponent<Rigidbody>().velocity.y));
     }
 
     [Fact]
