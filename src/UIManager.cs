@@ -52,8 +52,8 @@ public class UIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Resets both scores, reapplies the AI stats and skin and makes the team GameManager.AIId. Callers should only use i = 1 for
-    /// the AI side.
+    /// Resets both scores, reapplies the AI stats and skin and makes the team GameManager.AIId.
+    /// Callers should only use i = 1 for the AI side.
     /// </summary>
     public void SetTeamInfo(int i,TeamInfo info)
     {
