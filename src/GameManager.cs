@@ -98,7 +98,7 @@ public class GameManager : MonoBehaviour
 
         OnStartClickToJava();
 
-        GameSetting.isVedio = false;
+        GameSetting.isVideo = false;
     }
 
     /// <summary>
@@ -214,9 +214,9 @@ public class GameManager : MonoBehaviour
         else
         {
             // The first loss shows the game-over window with the video offer. After a rewarded
-            // video (isVedio true), a further loss goes straight to the lose window and sends the
+            // video (isVideo true), a further loss goes straight to the lose window and sends the
             // lose message to the host.
-            if (!GameSetting.isVedio)    ///防止视频因为跳转会直接发送信息
+            if (!GameSetting.isVideo)    ///防止视频因为跳转会直接发送信息
             {
                 gameOverWindow.SetActive(true);
             }
@@ -356,7 +356,7 @@ public class GameManager : MonoBehaviour
         yield return new WaitForSeconds(1f);
         if (gameState != GameState.PAUSE)      //结束判断
         {
-            ReStarGametBallWhenIsGround();
+            ReStartGameBallWhenIsGround();
         }
     }
 
@@ -364,7 +364,7 @@ public class GameManager : MonoBehaviour
     /// The ball is served toward the side that was just scored on. In the WIN state Reset(1) is
     /// used, in LOSE Reset(0), and otherwise a random side.
     /// </summary>
-    public void ReStarGametBallWhenIsGround()
+    public void ReStartGameBallWhenIsGround()
     {
         if (gameState == GameState.WIN)
         {
@@ -510,7 +510,7 @@ public class GameManager : MonoBehaviour
     {
         ResetTime(90);
         UIManager.share.Reset();
-        ReStarGametBallWhenIsGround();
+        ReStartGameBallWhenIsGround();
         tryAgainWindow.SetActive(false);
     }
 
@@ -527,7 +527,7 @@ public class GameManager : MonoBehaviour
             GameOver.share.isSendMessage = false;
             share.gameOverWindow.SetActive(false);
             tryAgainWindow.SetActive(true);    ///规定玩家只能选择一次。。。。
-            GameSetting.isVedio = true;
+            GameSetting.isVideo = true;
         }
     }
 

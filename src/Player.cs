@@ -50,7 +50,7 @@ public class Player : MonoBehaviour {
 		cameraT = Camera.main.transform;
 
 		animator = GetComponent<AnimaController> ();
-		_tips = Instantiate (_tips_pre) as Text;
+		_tips = Instantiate (_tips_pre);
 		_tips.text = string.Empty;
 		_tips.transform.SetParent (GameObject.Find ("Canvas/UI").transform);
 		GetComponent<UIFollow> ().recTransform = _tips.rectTransform;
@@ -126,10 +126,10 @@ public class Player : MonoBehaviour {
 		if(Input.GetMouseButtonDown(0))
 		{
 			isPress = true;
-			Vector3 taargetPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			Vector3 targetPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			// The grab offset is stored on press so a drag moves the player without snapping its
 			// centre to the cursor.
-			mOffset = taargetPos - thisT.position;
+			mOffset = targetPos - thisT.position;
 
 		}
 		if(Input.GetMouseButtonUp(0))
@@ -139,8 +139,8 @@ public class Player : MonoBehaviour {
 		if (isPress && Input.GetMouseButton(0))  
 		{
 			float s = Input.GetAxis ("Mouse X");
-			Vector3 taargetPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			Vector3 p = taargetPos - mOffset;
+			Vector3 targetPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			Vector3 p = targetPos - mOffset;
 
 			thisT.position = new Vector3(p.x,thisT.position.y,0);
 
