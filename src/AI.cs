@@ -244,7 +244,6 @@ public class AI : MonoBehaviour {
             // After three headers the AI no longer jumps, and the match is given to the player.
             if (hitCount < 3)
             {
-                Vector3 velo=_rigidbody.velocity;
                 // Horizontal speed grows with the distance to the ball. Example: offset 0.4 with
                 // walk speed 3 gives 0.84.
                 _rigidbody.velocity = new Vector3(mOffset.x * waklSpeed *0.7f,jumpSpeed,0);

@@ -180,7 +180,7 @@ public class Chart : MonoBehaviour {
 
                 string id1= string.Empty;
 
-                int xx = 0;
+                int slot = 0;
                                 
                 switch(groupId)
                 {
@@ -192,15 +192,15 @@ public class Chart : MonoBehaviour {
                         // round-one slots 1 and 3.
                         if (Random.Range(0, 2) == 1)
                         {
-                            xx = 1;
+                            slot = 1;
                         }
                         else
                         {
-                            xx = 3;
+                            slot = 3;
                         }
 
-                        OutGame2[1].sprite = OutGame1[xx].sprite;
-                        id1 = SelectManager.share.GetTeamIdByFlag(OutGame1[xx].sprite);
+                        OutGame2[1].sprite = OutGame1[slot].sprite;
+                        id1 = SelectManager.share.GetTeamIdByFlag(OutGame1[slot].sprite);
                         SetNextAITeamInfo(SelectManager.share.GetTeamInfoById(id1));
 
                         if (Random.Range(0, 2) == 1)
@@ -229,14 +229,14 @@ public class Chart : MonoBehaviour {
                         if (Random.Range(0, 2) == 1)
                         {
                             OutGame2[1].sprite = OutGame1[1].sprite;
-                            xx = 1;
+                            slot = 1;
                         }
                         else
                         {
                             OutGame2[1].sprite = OutGame1[3].sprite;
-                            xx = 3;
+                            slot = 3;
                         }
-                        id1 = SelectManager.share.GetTeamIdByFlag(OutGame1[xx].sprite);
+                        id1 = SelectManager.share.GetTeamIdByFlag(OutGame1[slot].sprite);
                         SetNextAITeamInfo(SelectManager.share.GetTeamInfoById(id1));
 
                         if (Random.Range(0, 2) == 1)
@@ -284,15 +284,15 @@ public class Chart : MonoBehaviour {
 
                         if (Random.Range(0, 2) == 1)
                         {
-                            xx = 5;
+                            slot = 5;
                             OutGame2[3].sprite = OutGame1[5].sprite;
                         }
                         else
                         {
-                            xx = 7;
+                            slot = 7;
                             OutGame2[3].sprite = OutGame1[7].sprite;
                         }
-                        id1 = SelectManager.share.GetTeamIdByFlag(OutGame1[xx].sprite);
+                        id1 = SelectManager.share.GetTeamIdByFlag(OutGame1[slot].sprite);
                         SetNextAITeamInfo(SelectManager.share.GetTeamInfoById(id1));
 
                         break;
@@ -321,14 +321,14 @@ public class Chart : MonoBehaviour {
                         if (Random.Range(0, 2) == 1)
                         {
                             OutGame2[2].sprite = OutGame1[4].sprite;
-                            xx = 4;
+                            slot = 4;
                         }
                         else
                         {
                             OutGame2[2].sprite = OutGame1[6].sprite;
-                            xx = 6;
+                            slot = 6;
                         }
-                        id1 = SelectManager.share.GetTeamIdByFlag(OutGame1[xx].sprite);
+                        id1 = SelectManager.share.GetTeamIdByFlag(OutGame1[slot].sprite);
                         SetNextAITeamInfo(SelectManager.share.GetTeamInfoById(id1));
 
                         break;
@@ -390,19 +390,19 @@ public class Chart : MonoBehaviour {
     {
         string id = string.Empty;
 
-        int xxx = RandTeam(groupId);// 获取组内6个队伍中的一个
+        int number = RandTeam(groupId);// 获取组内6个队伍中的一个
         // A number names a team only within its group, so the draw is checked against its own group.
-        if (groupsList[groupId].Contains(xxx))
+        if (groupsList[groupId].Contains(number))
         {
-            xxx = RandTeamAgain(xxx);
+            number = RandTeamAgain(number);
         }
         if (groupsList[groupId].Count < 2)
         {
-            groupsList[groupId].Add(xxx);
+            groupsList[groupId].Add(number);
         }
 
         // 根据组内队伍号，确定球队ID
-        id = SelectManager.share.GetTeamId(groupId, xxx);
+        id = SelectManager.share.GetTeamId(groupId, number);
 
         string s = string.Empty;
         for (int j = 0; j < groupsList[groupId].Count; j++)
@@ -417,24 +417,23 @@ public class Chart : MonoBehaviour {
     /// <summary>
     /// 若当前队已存在，换成一个不同的队伍号
     /// </summary>
-    /// <param name="sss"></param>
+    /// <param name="number"></param>
     /// <returns></returns>
-    private int RandTeamAgain(int sss)
+    private int RandTeamAgain(int number)
     {
         // Returns 0 for any input except 0, which gives 1. Examples: 3 gives 0, 0 gives 1.
         int x = 0;
 
-        x = 0;
         for (; x < 6; x++)
         {
-            if (sss != x)
+            if (number != x)
             {
-                sss = x;
+                number = x;
                 break;
             }
         }
 
-        return sss;
+        return number;
     }
 
     /// <summary>
@@ -471,28 +470,27 @@ public class Chart : MonoBehaviour {
     {
         // The integer range gives 0 to 100. With the totals above, 45 falls in [30, 60) and picks
         // team 2. Anything at or beyond the fifth total picks team 5.
-        int xx = Random.Range(0, 101);
+        int draw = Random.Range(0, 101);
 
-        List<int> list = new List<int>();
-        list = GetRandByGroup(groupId);
+        List<int> list = GetRandByGroup(groupId);
 
-        if (xx < list[0])
+        if (draw < list[0])
         {
             return 0;
         }
-        else if (xx >= list[0] && xx < list[1])
+        else if (draw >= list[0] && draw < list[1])
         {
             return 1;
         }
-        else if (xx >= list[1] && xx < list[2])
+        else if (draw >= list[1] && draw < list[2])
         {
             return 2;
         }
-        else if (xx >= list[2] && xx < list[3])
+        else if (draw >= list[2] && draw < list[3])
         {
             return 3;
         }
-        else if (xx >= list[3] && xx < list[4])
+        else if (draw >= list[3] && draw < list[4])
         {
             return 4;
         }

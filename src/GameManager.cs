@@ -192,7 +192,7 @@ public class GameManager : MonoBehaviour
         {
             // Once winCount has reached 3, the final winner window is shown instead of the normal
             // win window, the chart's Winner flag is set, and no win message goes to the host.
-            if (winCount >= (3))
+            if (winCount >= 3)
             {
                 winnerWindow.SetActive(true);
                 Chart.share.GetNextAIOnChart(SelectManager.share.CurGroupId, SelectManager.share.CurNumber, 3);

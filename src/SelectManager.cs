@@ -30,8 +30,8 @@ public class SelectManager : MonoBehaviour
     public int CurNumber;
 
     TeamInfo teamInfos = new TeamInfo();
-    Dictionary<string, TeamInfo> myDict = new Dictionary<string, TeamInfo>();
-    Dictionary<string, TeamInfo> myDict2 = new Dictionary<string, TeamInfo>();
+    Dictionary<string, TeamInfo> myDictById = new Dictionary<string, TeamInfo>();
+    Dictionary<string, TeamInfo> myDictByFlag = new Dictionary<string, TeamInfo>();
 
     public List<string> AllMemberInCurGroup = new List<string>();
     public List<string>[] AllMemberINAllGroup = new List<string>[4];
@@ -99,8 +99,8 @@ public class SelectManager : MonoBehaviour
 
         Ready.share.SetTeamInfo(0, teamInfos);
 
-        UIManager.share.flags[(0)].sprite = GetFlagsSpriteByTeamId(teamId);
-        UIManager.share.teamNames[(0)].text = teamInfos.teamName;
+        UIManager.share.flags[0].sprite = GetFlagsSpriteByTeamId(teamId);
+        UIManager.share.teamNames[0].text = teamInfos.teamName;
 
         // Must run after CurGroupId is set, because the list is built from that group.
         AddMemberToList(CurGroupId);
@@ -162,8 +162,8 @@ public class SelectManager : MonoBehaviour
         TeamInfo info = GetTeamInfoById(AITeamId);
         Ready.share.SetTeamInfo(1, info);
 
-        UIManager.share.flags[(1)].sprite = GetFlagsSpriteByTeamId(AITeamId);
-        UIManager.share.teamNames[(1)].text = info.teamName;
+        UIManager.share.flags[1].sprite = GetFlagsSpriteByTeamId(AITeamId);
+        UIManager.share.teamNames[1].text = info.teamName;
 
         GameManager.share.AIId = AITeamId;
         AI.share.SetAIInfo(info.WalkSpeed, info.jumpSpeed);
@@ -219,9 +219,9 @@ public class SelectManager : MonoBehaviour
     public int GetNumberInGroupByTeamId(string teamId)
     {
         int result = 0;
-        int Id = GetGroupIdByTeamId(teamId);
+        int groupId = GetGroupIdByTeamId(teamId);
         // For example, "14" is in group 2, so its number is 14 - 12 = 2.
-        result = (int.Parse(teamId) - 6 * Id);
+        result = (int.Parse(teamId) - 6 * groupId);
         return result;
     }
 
@@ -233,14 +233,14 @@ public class SelectManager : MonoBehaviour
 
     public string GetTeamIdByFlag(Sprite sprite)
     {
-        TeamInfo info = new TeamInfo();
+        TeamInfo info;
         print(sprite.ToString());
         string[] names = sprite.ToString().Split(' ');
         string spriteName = names[0];
         print(spriteName);
         // Looks the team up by sprite name, meaning the first word of the sprite's ToString. An
         // unknown flag leaves info null, and reading teamid then throws.
-        myDict2.TryGetValue(spriteName, out info);
+        myDictByFlag.TryGetValue(spriteName, out info);
         return info.teamid;
     }
 
@@ -263,8 +263,8 @@ public class SelectManager : MonoBehaviour
             info.teamName = e.GetAttribute("teamName");
             info.flagName = e.GetAttribute("flagName");
             info.rand = int.Parse(e.GetAttribute("rand"));
-            myDict.Add(info.teamid, info);
-            myDict2.Add(info.flagName, info);
+            myDictById.Add(info.teamid, info);
+            myDictByFlag.Add(info.flagName, info);
         }
     }
 
@@ -273,8 +273,8 @@ public class SelectManager : MonoBehaviour
     /// </summary>
     public TeamInfo GetTeamInfoById(string id)
     {
-        TeamInfo info = new TeamInfo();
-        myDict.TryGetValue(id, out info);
+        TeamInfo info;
+        myDictById.TryGetValue(id, out info);
         
         return info;
     }
